@@ -215,8 +215,7 @@ public class sentinel : MonoBehaviour {
 
 	void OnCollisionEnter2D(Collision2D otherObject){
 		if (otherObject.gameObject.tag == "enemy") {
-			flipCharacter();
-			// Both enemies turn away from each other; a frozen one ignores the turn.
+			// Each turns the other once; a frozen one stays as it is.
 			otherObject.gameObject.SendMessage("flipCharacter");
 		}
 	}
