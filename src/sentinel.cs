@@ -182,7 +182,7 @@ public class sentinel : MonoBehaviour {
 			bloodGore();
 		}
 
-		if (health <= 0) {
+		if (health <= 0 && !dead) {
 			if (frozen) {
 				AudioSource.PlayClipAtPoint(iceShard, transform.position);
 				iceExplosion();
