@@ -154,7 +154,7 @@ public class sentinel : MonoBehaviour {
 		yield return new WaitForSeconds(0.25f);
 		Vector3 enemyPosition = transform.position;
 		GameObject commando = GameObject.Find ("Commando");
-		Vector3 CommandoPosition = commando.gameObject.transform.position;
+		Vector3 CommandoPosition = commando.transform.position;
 		if (enemyPosition.x < CommandoPosition.x && !facingRight) {
 			flipCharacter ();
 		}
@@ -193,9 +193,9 @@ public class sentinel : MonoBehaviour {
 			// it back.
 			transform.position += new Vector3(0f,-100f,0f);
 			player = GameObject.Find("Commando");
-			player.gameObject.SendMessage("scoreUpdate" , scoreInc);
+			player.SendMessage("scoreUpdate" , scoreInc);
 			if(boss)
-				player.gameObject.SendMessage("gameCleared");
+				player.SendMessage("gameCleared");
 		}
 	}
 

@@ -46,7 +46,6 @@ public class GameObject : Object {
 	public int layer;
 	internal List<Component> components = new();
 	public GameObject(string name) { this.name = name; AddComponent<Transform>(); Engine.objects.Add(this); }
-	public GameObject gameObject => this;
 	public Transform transform => GetComponent<Transform>();
 	public Rigidbody2D rigidbody2D => GetComponent<Rigidbody2D>();
 	public Renderer renderer => GetComponent<Renderer>();
