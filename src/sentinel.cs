@@ -19,7 +19,7 @@ public class sentinel : MonoBehaviour {
 	public AudioClip mp5;
 	public AudioClip phaser;
 
-	Vector3 orgin;
+	Vector3 origin;
 	GameObject player;
 	Vector3 velocity;
 	
@@ -48,7 +48,7 @@ public class sentinel : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// Spawn point and starting health are kept for reactivateEnemy.
-		orgin = transform.position;
+		origin = transform.position;
 		maxHealth = health;
 
 		velocity = new Vector3 (speed, 0, 0);
@@ -223,7 +223,7 @@ public class sentinel : MonoBehaviour {
 	public void reactivateEnemy()
 	{
 		gameObject.renderer.enabled = true;
-		transform.position = orgin;
+		transform.position = origin;
 		health = maxHealth;
 		frozen = false;
 		anim.SetBool("frozen",frozen); 
