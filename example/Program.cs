@@ -57,32 +57,32 @@ public static class Program {
 
 	public static sentinel Twin(sentinel s) => Object.Instantiate(s, s.transform.position, s.transform.rotation) as sentinel;
 
-	static void Show(int job, sentinel s) => Debug.Log(job + ". at " + s.transform.position + ", facing right " + s.facingRight + ", health " + s.health + ", visible " + s.gameObject.renderer.enabled);
+	static void Show(string step, sentinel s) => Debug.Log(step + ": at " + s.transform.position + ", facing right " + s.facingRight + ", health " + s.health + ", visible " + s.gameObject.renderer.enabled);
 
 	public static void Main() {
 		sentinel s = Scene();
 		Steps(10);
 		Land(s);
 		Steps(200);
-		Show(1, s);
+		Show("patrolled", s);
 		Steps(60);
-		Show(2, s);
+		Show("shooting", s);
 		Hit(s, 10, 1);
 		Steps(20);
-		Show(4, s);
+		Show("frozen", s);
 		Hit(s, 20, 0);
-		Show(5, s);
+		Show("dead", s);
 		s.reactivateEnemy();
 		Steps(10);
-		Show(7, s);
+		Show("reactivated", s);
 		Flip(s);
 		Hit(s, 10, 0);
 		Steps(13);
-		Show(3, s);
+		Show("hit", s);
 		sentinel other = Twin(s);
 		Flip(other);
 		Touch(s, other);
-		Show(6, s);
-		Show(6, other);
+		Show("touched", s);
+		Show("twin", other);
 	}
 }
